@@ -29,8 +29,7 @@ namespace StandIn
                 SteamManager.Initialized = true;
                 foreach (string folder in Directory.GetDirectories(args[2]).Where(f => ulong.TryParse(Path.GetFileName(f), out _)))
                 {
-                    ModMetaData mod = new ModMetaData(folder, true);
-                    ModLister.AllInstalledMods.Add(mod);
+                    ModLister.AllInstalledMods.Add(new ModMetaData(folder, true));
                 }
             }
 
