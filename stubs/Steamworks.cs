@@ -24,13 +24,17 @@ namespace Steamworks
         /// </summary>
         public static bool GetItemInstallInfo(PublishedFileId_t id, out ulong sizeOnDisk, out string folder, uint folderSize, out uint timeStamp)
         {
-            folder = Path.Combine(WorkshopFolder ?? "", id.m_PublishedFileId.ToString());
-            bool installed = WorkshopFolder != null && Directory.Exists(folder);
-            sizeOnDisk = installed ? (ulong)Directory.GetFiles(folder, "*", SearchOption.AllDirectories).Sum(f => new FileInfo(f).Length) : 0;
-            timeStamp = installed ? (uint)(Directory.GetLastWriteTimeUtc(folder) - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds : 0;
-            if (!installed)
-                folder = null;
-            return installed;
+            string itemFolder = Path.Combine(WorkshopFolder ?? "", id.m_PublishedFileId.ToString());
+            folder = null;
+            sizeOnDisk = 0;
+            timeStamp = 0;
+            if (WorkshopFolder == null || !Directory.Exists(itemFolder))
+                return false;
+
+            folder = itemFolder;
+            sizeOnDisk = (ulong)Directory.GetFiles(folder, "*", SearchOption.AllDirectories).Sum(f => new FileInfo(f).Length);
+            timeStamp = (uint)(Directory.GetLastWriteTimeUtc(folder) - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+            return true;
         }
     }
 }
