@@ -236,9 +236,9 @@ namespace Update_who
             Widgets.DrawHighlightIfMouseover(rowRect);
 
             // 左侧时间列
-            Rect btnRect = new Rect(rowRect.x + 4f, rowRect.y, 34f, rowRect.height);
+            Rect timeRect = new Rect(rowRect.x + 4f, rowRect.y, 34f, rowRect.height);
             // The name area takes the row width minus the 34-unit time column and a further 30.
-            Rect infoRect = new Rect(btnRect.xMax + 4f, rowRect.y, rowRect.width - btnRect.width - 30f, rowRect.height);
+            Rect nameRect = new Rect(timeRect.xMax + 4f, rowRect.y, rowRect.width - timeRect.width - 30f, rowRect.height);
 
             Text.Anchor = TextAnchor.MiddleRight;
             GUI.color = Color.gray;
@@ -255,30 +255,30 @@ namespace Update_who
                     {
                         if (elapsed < TimeSpan.FromHours(1))
                         {
-                            Widgets.Label(btnRect, elapsed.Minutes.ToString() + "WhoUpdated_UnitMinutes".Translate());
+                            Widgets.Label(timeRect, elapsed.Minutes.ToString() + "WhoUpdated_UnitMinutes".Translate());
                         }
                         else
                         {
-                            Widgets.Label(btnRect, elapsed.Hours.ToString() + "WhoUpdated_UnitHours".Translate());
+                            Widgets.Label(timeRect, elapsed.Hours.ToString() + "WhoUpdated_UnitHours".Translate());
                         }
                     }
                     else
                     {
-                        Widgets.Label(btnRect, elapsed.Days.ToString() + "WhoUpdated_UnitDays".Translate());
+                        Widgets.Label(timeRect, elapsed.Days.ToString() + "WhoUpdated_UnitDays".Translate());
                     }
                 }
                 else
                 {
                     // Months use integer division by 30, so 75 days shows as 2.
-                    Widgets.Label(btnRect, (elapsed.Days / 30).ToString() + "WhoUpdated_UnitMonths".Translate());
+                    Widgets.Label(timeRect, (elapsed.Days / 30).ToString() + "WhoUpdated_UnitMonths".Translate());
                 }
             }
 
             // 右侧 Mod 名
             Text.Anchor = TextAnchor.MiddleLeft;
             GUI.color = mod.VersionCompatible ? Color.white : Color.yellow;
-            string label = mod.ShortName.Truncate(infoRect.width);
-            Widgets.Label(infoRect, label);
+            string label = mod.ShortName.Truncate(nameRect.width);
+            Widgets.Label(nameRect, label);
             GUI.color = Color.white;
 
             // 还原
