@@ -41,8 +41,7 @@ namespace Update_who
         private static DateTime UnixTimeToLocalDateTime(uint unixTime)
         {
             // Seconds are added to the UTC epoch first, then converted to the local time zone.
-            DateTime dt = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(unixTime);
-            return dt.ToLocalTime();
+            return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(unixTime).ToLocalTime();
         }
     }
 }
